@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class shdow : MonoBehaviour {
+    
+
+    void Start () {
+        
+    }
+
+    void Update () {
+        
+    }
+}
