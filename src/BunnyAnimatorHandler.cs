@@ -66,4 +66,7 @@ public class BunnyAnimatorHandler : MonoBehaviour {
     public void DropAnimation(int index) {
         renderer.sprite = skinModel.drop[index];
     }
+
+    public void PlayerDeath() { App.Instance.controller.game.PlayerDeath(); }
+    public void SlideUpEnded() { App.Instance.controller.bunny.SlideUpEnded(); }
 }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using App.View.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

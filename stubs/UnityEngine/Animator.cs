@@ -132,6 +132,11 @@ namespace UnityEngine
             {
                 begun = true;
                 Begin(entry);
+                if (current != null)
+                {
+                    foreach (AnimationEvent e in current.events.Where(e => e.time <= 0f).ToList()) Fire(e);
+                    clipTime = 1e-6f;
+                }
                 UseTriggers();
             }
             Clip clip = current;

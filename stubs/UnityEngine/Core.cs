@@ -636,9 +636,10 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
+            bool wasBuilding = building;
             building = true;
             var copy = new GameObject(source.name) { tag = source.tag, layer = source.layer };
-            building = false;
+            building = wasBuilding;
             copy.components.Clear();
             foreach (Component c in source.components)
             {
