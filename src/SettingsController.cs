@@ -150,5 +150,6 @@ public class SettingsController : MonoBehaviour
     {
         ButtonSound();
         LocalizationManager.instance.ChangeLanguage(i);
+        languageName.text = LocalizationManager.instance.GetCurrentLanguage();
     }
 }
