@@ -161,9 +161,7 @@ public class ObstacleController : MonoBehaviour
         App.Instance.view.bunny.transform.localScale = Vector3.one;
         ObstaclesModel.BASIC_SPEED = new Vector3(-3.2f, 0, 0);
         patternsCount = 0;
-        // Set to -1 because the checkpoint found below already exists, so HandleCheckpoint
-        // increments it to 0 before indexing.
-        checkPoint = -1;
+        checkPoint = 0;
         GetPattern();
         GameObject startPattern = Instantiate(
                                       obstaclesModel.startingPatterns[Random.Range(
@@ -192,8 +190,9 @@ public class ObstacleController : MonoBehaviour
             moved += pattern.GetComponent<PatternHandler>().gridWorldSize.x;
             GetPattern();
         }
-        // Reuses the marker left in the scene by an earlier run instead of creating another one.
-        checkpoint = GameObject.FindGameObjectWithTag("Checkpoint");
+        // New markers, as Init makes: old ones, moved off the floor, would count as passed.
+        DestroyImmediate(checkpoint);
+        DestroyImmediate(highScore);
         HandleCheckpoint();
         SpawnHighScore();
         AchievementsController.Instance.HandlePlays();
@@ -331,21 +330,13 @@ public class ObstacleController : MonoBehaviour
         patterns = gamePlay.GetComponentsInChildren<PatternHandler>().ToList();
         foreach (PatternHandler pattern in patterns)
         {
-            // Destroyed at once rather than at the end of the frame, so the new patterns below are
-            // spawned into an empty gamePlay.
+            // Destroyed at once rather than at the end of the frame, so the new patterns that
+            // Restart spawns go into an empty gamePlay.
             DestroyImmediate(pattern.gameObject);
         }
 
         moved = 0;
         GetPattern();
-        GameObject startPattern = Instantiate(
-            obstaclesModel.startingPatterns[Random.Range(0, obstaclesModel.startingPatterns.Count)]);
-        startPattern.transform.SetParent(gamePlay);
-        moved = startPattern.GetComponent<PatternHandler>().gridWorldSize.x
-                - (Camera.main.aspect * Camera.main.orthographicSize * 2);
-        startPattern.transform.localPosition = new Vector3(-(Camera.main.aspect * Camera.main.orthographicSize)
-                                                           + startPattern.GetComponent<PatternHandler>().gridWorldSize.x
-                                                           / 2f, 0, 0);
     }
 
     public void HandleCheckpoint()
