@@ -111,6 +111,8 @@ public static class GameplayScene
         gameOver.revievText = Label("ReviveLabel", gameOver.reviev.transform, "Revive");
         gameOverView.gameObject.SetActive(false);
         game.buttons = new List<Button> { gameOver.reviev, gameOver.repeat, gameOver.home, gameOver.facebook, gameOver.leaderboards };
+        foreach (Button button in game.buttons.Concat(new[] { gamePlayHud.pauseButton, pause.pausePlay, pause.pauseRepeat, pause.pauseHome }))
+            button.onClick.AddListener(music.ButtonSound);
 
         Text countdown = Label("Countdown", canvas);
         countdown.gameObject.SetActive(false);
