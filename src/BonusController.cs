@@ -195,6 +195,10 @@ public class BonusController : MonoBehaviour {
 		// Must be set before the invoke so the action applies the effect rather than undoing it.
 		bonusActive = true;
 		events[model.name].Invoke();
+		// An instant bonus (duration 0, carrots) is over once applied; UpdateSlider would run it again.
+		if(Mathf.Approximately(model.duration, 0f)) {
+			bonusActive = false;
+		}
 		slider.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = ObstacleController.CurrentBackgroundColor;
 	}
 
@@ -226,8 +230,6 @@ public class BonusController : MonoBehaviour {
 		}
 		// updating time
 		timeRemaining -= Time.deltaTime;
-		// With a duration of 0 this divides by zero, so instant bonuses rely on their own action
-		// to finish.
 		slider.value = timeRemaining / model.duration;
 		// Slider.value is clamped to its range, so a negative remaining time reads as zero here.
 		if (Mathf.Approximately(slider.value, 0f)) {
