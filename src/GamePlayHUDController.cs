@@ -252,6 +252,7 @@ public class GamePlayHUDController : MonoBehaviour
     /// </summary>
     public void OnHomePressed(bool pause)
     {
+        App.Instance.controller.bonus.OnDeath();
         StartCoroutine(ToMenu(pause));
     }
 

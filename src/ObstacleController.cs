@@ -201,6 +201,7 @@ public class ObstacleController : MonoBehaviour
 
     public void Init()
     {
+        BonusController.shouldSpawnBonus = true;
         accelerate = true;
         patternsToChangeColor = 0;
         changeColor = 3;
