@@ -151,7 +151,7 @@ public class GameOverTests
         string screen = Sim.Run("click Repeat", "wait 1", "screen");
         Assert.InRange(Meters(screen), 1, 6);
         Assert.Contains("Button Pause: interactable", screen);
-        Assert.Contains("TextMesh CheckpointText: 50 m", screen);
+        Assert.Contains("TextMesh Checkpoint: 50 m", screen);
         Assert.DoesNotContain("Repeat", screen);
         Assert.Single(App.Instance.view.gamePlay.GetComponentsInChildren<PatternHandler>(), p => p.name.StartsWith("Start"));
         Assert.Equal(3, App.Instance.view.gamePlay.GetComponentsInChildren<CarrotsHandler>().Count(c => c.transform.position.x < 9f));

@@ -67,8 +67,9 @@ public class RunTests
         StartWith(d => (d.HighScores[0], d.Carrots) = (30, 7));
         string screen = Sim.Run("wait 0.1", "screen");
         Assert.Contains("Text Carrots: 7", screen);
-        Assert.Contains("TextMesh CheckpointText: 50 m", screen);
+        Assert.Contains("TextMesh Checkpoint: 50 m", screen);
         Assert.Contains("TextMesh CheckpointText: Best score!", screen);
+        Assert.Contains("TextMesh Checkpoint: highscore! \\n 30 m", screen);
         Assert.InRange(App.Instance.view.circle.transform.localScale.x, 1f, 39f);
         Assert.NotNull(GameObject.FindGameObjectWithTag("Floor"));
         PatternHandler start = Assert.Single(Patterns, p => p.name == "Start");
@@ -177,7 +178,7 @@ public class RunTests
         Sim.Run("wait 0.5", "click TutorialClose");
         Only("Flat");
         string screen = Sim.Run("wait 12", "screen");
-        Assert.Contains("TextMesh CheckpointText: 100 m", screen);
+        Assert.Contains("TextMesh Checkpoint: 100 m", screen);
         Assert.DoesNotContain("Best score!", screen);
         Assert.InRange(GameObject.FindGameObjectWithTag("Checkpoint").transform.position.x + 4 + Meters, 99.9f, 100.1f);
     }

@@ -265,6 +265,8 @@ public static class GameplayScene
         body.bodyType = RigidbodyType2D.Kinematic;
         body.gravityScale = 0f;
         Collide(checkpoint, 0.5f, 0.5f, true);
+        // The distance (ChangeText) on the marker itself; child 0 holds the best-score title.
+        checkpoint.AddComponent<TextMesh>();
         Obj("CheckpointText", checkpoint.transform, 0f, 8f).AddComponent<TextMesh>();
         return checkpoint;
     }
