@@ -69,8 +69,6 @@ namespace UnityEngine
             get { return bools.Where(b => b.Value).Select(b => b.Key).Concat(triggers).Select(h => names[h]).ToList(); }
         }
 
-        public string currentClip { get { return current?.name; } }
-
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
         public void SetTrigger(int id)

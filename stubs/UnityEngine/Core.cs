@@ -382,7 +382,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
-        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }
 
     /// <summary>

@@ -164,7 +164,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -177,7 +176,6 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled = true;
         public static Touch[] touches { get; private set; } = new Touch[0];
-        public static int touchCount { get { return touches.Length; } }
 
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }

@@ -20,12 +20,6 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public RigidbodyConstraints2D constraints;
         public RigidbodyType2D bodyType;
-
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
     }
 
     public class Collider2D : Behaviour
@@ -40,7 +34,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1f, 1f);
 
         public override Bounds bounds
         {
