@@ -161,7 +161,9 @@ public class ObstacleController : MonoBehaviour
         App.Instance.view.bunny.transform.localScale = Vector3.one;
         ObstaclesModel.BASIC_SPEED = new Vector3(-3.2f, 0, 0);
         patternsCount = 0;
-        checkPoint = 0;
+        // Set to -1 because the checkpoint found below already exists, so HandleCheckpoint
+        // increments it to 0 before indexing.
+        checkPoint = -1;
         GetPattern();
         GameObject startPattern = Instantiate(
                                       obstaclesModel.startingPatterns[Random.Range(
@@ -190,9 +192,8 @@ public class ObstacleController : MonoBehaviour
             moved += pattern.GetComponent<PatternHandler>().gridWorldSize.x;
             GetPattern();
         }
-        // New markers, as Init makes: old ones, moved off the floor, would count as passed.
-        DestroyImmediate(checkpoint);
-        DestroyImmediate(highScore);
+        // Reuses the marker left in the scene by an earlier run instead of creating another one.
+        checkpoint = GameObject.FindGameObjectWithTag("Checkpoint");
         HandleCheckpoint();
         SpawnHighScore();
         AchievementsController.Instance.HandlePlays();

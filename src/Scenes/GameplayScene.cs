@@ -240,15 +240,15 @@ public static class GameplayScene
 
     /// <summary>
     /// The floor: ObstacleController puts it at y -5.1 and adds its trapdoor strip (y -5.3..-4.3)
-    /// and the left-edge strip. Its own solid collider lies under the strip and the screen, y
-    /// -6.6..-5.1, x -9..9.
+    /// and the left-edge strip. Its own solid collider lies under the strip, y -6.6..-5.1, from the
+    /// screen's left edge (x -9) on under the whole run ahead, so markers placed ahead are on it.
     /// </summary>
     private static GameObject Floor()
     {
         GameObject floor = Prefab("Floor");
         floor.tag = "Floor";
         Draw(floor, "floor", 18f, 1f);
-        Collide(floor, 18f, 1.5f, false, 0f, -0.75f);
+        Collide(floor, 2200f, 1.5f, false, 1091f, -0.75f);
         return floor;
     }
 
