@@ -223,8 +223,8 @@ public class BunnyController : MonoBehaviour
 
 	public void Drop ()
 	{
-		// Drop needs the bunny off the ground; from Run, the down input means a slide instead.
-		if(currentState == State.Run)
+		// Drop needs the bunny off the ground and alive; from Run, the down input means a slide instead.
+		if(currentState == State.Run || IsDead)
 			return;
 		CurrentState = State.Drop;
 		body.velocity = DROP_FORCE;

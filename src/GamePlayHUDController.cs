@@ -218,6 +218,9 @@ public class GamePlayHUDController : MonoBehaviour
     /// </summary>
     private void OnRepeatPressed()
     {
+        // Ends a revive countdown that is still running.
+        StopAllCoroutines();
+        reviveText.gameObject.SetActive(false);
         if (pause.pauseHud.activeSelf)
         {
             PauseButtonsInteractable(false);
@@ -252,7 +255,6 @@ public class GamePlayHUDController : MonoBehaviour
     /// </summary>
     public void OnHomePressed(bool pause)
     {
-        App.Instance.controller.bonus.OnDeath();
         StartCoroutine(ToMenu(pause));
     }
 
@@ -280,6 +282,7 @@ public class GamePlayHUDController : MonoBehaviour
 
         Time.timeScale = 1f;
 
+        App.Instance.controller.bonus.OnDeath();
         SceneManager.LoadScene("MainMenu");
     }
 

@@ -53,10 +53,11 @@ public static class GameplayScene
         controllers.AddComponent<Animator>();
         BunnyController bunnyController = controllers.AddComponent<BunnyController>();
         ObstacleController obstacle = controllers.AddComponent<ObstacleController>();
+        // BonusController first: its OnDeath undoes a power-up before the game-over screen stops time.
+        BonusController bonus = controllers.AddComponent<BonusController>();
         GameController game = controllers.AddComponent<GameController>();
         GamePlayHUDController hud = controllers.AddComponent<GamePlayHUDController>();
         TutorialController tutorial = controllers.AddComponent<TutorialController>();
-        BonusController bonus = controllers.AddComponent<BonusController>();
         DustController dust = controllers.AddComponent<DustController>();
         MusicController music = controllers.AddComponent<MusicController>();
         controllers.AddComponent<FunnyEvents>();
