@@ -86,6 +86,21 @@ public class GameOverTests
     }
 
     [Fact]
+    public void RepeatDuringTheReviveCountdownEndsItAndADropKeyDoesNotStopTheDeath()
+    {
+        Sim.Play();
+        Die();
+        string screen = Sim.Run("click Revive", "wait 0.6", "click Pause", "click PauseRepeat", "wait 2", "screen");
+        Assert.DoesNotContain("Countdown", screen);
+        Assert.InRange(ObstaclesModel.BASIC_SPEED.x, -5.6f, -3.5f);
+        App.Instance.controller.bunny.PlayerDead();
+        Sim.Run("wait 0.2", "key DownArrow");
+        Assert.True(App.Instance.controller.bunny.IsDead);
+        Sim.Run("wait 1");
+        Assert.True(Menu.gameOverHud.activeSelf);
+    }
+
+    [Fact]
     public void ReviveCountsDownOnABoxThenRunsOnImmortalAndOnlyOnce()
     {
         Sim.Play();

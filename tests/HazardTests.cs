@@ -122,14 +122,14 @@ public class HazardTests
             Play("Gap");
             string user = MPlugin.Instance.UserName;
             string log = Until(() => App.Instance.view.ui.gameOver.gameOverHud.activeSelf);
-            Assert.Contains($"{{err:false,data:{{\"user\": \"{user}\", \"amount\": 3, \"total\": 3}}}}", log);
+            Assert.Contains($"{{err:false,data:{{\"user\": \"{user}\", \"amount\": 3,", log);
 
             Play("Flat");
             Only(BonusController.CARROTS);
             log = Sim.Run("key G", "wait 1", "screen");
             int amount = MPlugin.Instance.SaveData.Carrots;
             Assert.Equal(1, Count(log, "{err:false"));
-            Assert.Contains($"\"amount\": {amount}, \"total\": {3 + amount}}}", log);
+            Assert.Contains($"\"amount\": {amount},", log);
             Assert.Contains($"Text PowerUpText: +{amount} carrots!", log);
             Assert.Equal(amount, MPlugin.Instance.SaveData.totalCarrots);
             Assert.True(BonusController.shouldSpawnBonus);

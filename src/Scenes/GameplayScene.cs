@@ -263,7 +263,6 @@ public static class GameplayScene
         checkpoint.tag = "Checkpoint";
         checkpoint.AddComponent<CheckpointHandler>();
         Rigidbody2D body = checkpoint.AddComponent<Rigidbody2D>();
-        body.bodyType = RigidbodyType2D.Kinematic;
         body.gravityScale = 0f;
         Collide(checkpoint, 0.5f, 0.5f, true);
         // The distance (ChangeText) on the marker itself; child 0 holds the best-score title.
@@ -459,6 +458,7 @@ public static class GameplayScene
         GameObject carrot = Obj("Carrot", Obj("CarrotHolder", pattern, X(col), GROUND + 1.3f + height).transform);
         Draw(carrot, "carrot", 0.5f, 0.8f);
         Collide(carrot, 0.5f, 0.8f, true);
+        carrot.layer = LayerMask.NameToLayer("Ignore Raycast");
         Sound(carrot, "carrot");
         carrot.AddComponent<CarrotsHandler>().carrotShadow = carrotShadow;
     }

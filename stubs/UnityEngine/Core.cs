@@ -263,7 +263,6 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Vector3 eulerAngles;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
@@ -310,14 +309,12 @@ namespace UnityEngine
             float rad = angle * Mathf.Deg2Rad, cos = (float)Math.Cos(rad), sin = (float)Math.Sin(rad);
             Vector3 d = position - point;
             position = point + new Vector3(d.x * cos - d.y * sin, d.x * sin + d.y * cos, d.z);
-            eulerAngles.z += angle;
         }
 
         internal virtual void CopyFrom(Transform other)
         {
             localPosition = other.localPosition;
             localScale = other.localScale;
-            eulerAngles = other.eulerAngles;
             parentTransform = other.parentTransform;
             if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(other)] = this;
             children = other.children;
@@ -372,8 +369,15 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, realtimeSinceStartup;
-        public static float timeScale = 1f;
+        private static float scale = 1f;
+        public static float deltaTime, time, realtimeSinceStartup;
+
+        /// <summary>Between 0 and 100, as in the engine: another value is refused with a log line.</summary>
+        public static float timeScale
+        {
+            get { return scale; }
+            set { if (value >= 0f && value <= 100f) scale = value; else Debug.Log("Time.timeScale is out of range"); }
+        }
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount;
     }
@@ -452,18 +456,11 @@ namespace UnityEngine
         public static void Frame(float dt = 1f / 60f)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
-
-            foreach (Behaviour b in Running<Behaviour>())
-                if (!b.started && b.isActiveAndEnabled)
-                {
-                    b.started = true;
-                    Send(b, "Start");
-                }
+            RunStarts();
 
             float frameDelta = Time.deltaTime;
             fixedTime += frameDelta;
@@ -506,6 +503,17 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(next);
             }
+        }
+
+        /// <summary>Start on each component that has not had it; input events come after it, as in the engine.</summary>
+        public static void RunStarts()
+        {
+            foreach (Behaviour b in Running<Behaviour>())
+                if (!b.started && b.isActiveAndEnabled)
+                {
+                    b.started = true;
+                    Send(b, "Start");
+                }
         }
 
         private static List<T> Running<T>()

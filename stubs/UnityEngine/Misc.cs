@@ -111,7 +111,6 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1920, height = 1080;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
     }
 
@@ -301,8 +300,6 @@ namespace UnityEngine
                 return (e.Message, "");
             }
         }
-
-        public bool isDone { get { return request.IsCompleted; } }
 
         internal void Wait() { request.Wait(); }
         public string error { get { return request.Result.error; } }

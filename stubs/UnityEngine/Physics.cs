@@ -12,14 +12,11 @@ namespace UnityEngine
         None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
         public RigidbodyConstraints2D constraints;
-        public RigidbodyType2D bodyType;
     }
 
     public class Collider2D : Behaviour
@@ -100,7 +97,6 @@ namespace UnityEngine
             var solids = colliders.Where(c => !c.isTrigger && c.attachedRigidbody is null).ToList();
             foreach (Rigidbody2D body in Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>())
             {
-                if (body.bodyType != RigidbodyType2D.Dynamic) continue;
                 Vector2 v = body.velocity;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
@@ -164,7 +160,7 @@ namespace UnityEngine
                 float enter = 0f, exit = float.PositiveInfinity;
                 if (!Slab(origin.x, direction.x, b.min.x, b.max.x, ref enter, ref exit)
                     || !Slab(origin.y, direction.y, b.min.y, b.max.y, ref enter, ref exit)) continue;
-                if (enter > 0f && enter <= exit && enter <= best.distance)
+                if (enter <= exit && enter <= best.distance)
                     best = new RaycastHit2D { collider = c, distance = enter, point = origin + direction * enter };
             }
             return best;
