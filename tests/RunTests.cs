@@ -38,10 +38,11 @@ public class RunTests
 
     private static GameObject Pattern(string name) => App.Instance.model.obstacles.patterns.First(p => p.name == name);
 
-    /// <summary>Gameplay, tutorial closed; the next pattern is next, then only Flat.</summary>
-    private static void Play(string next = "Flat")
+    /// <summary>Gameplay, tutorial closed, the commands before run; the next pattern is next, then only Flat.</summary>
+    private static void Play(string next = "Flat", params string[] before)
     {
         Sim.Play();
+        Sim.Run(before);
         Only(next);
     }
 
@@ -53,9 +54,9 @@ public class RunTests
     }
 
     /// <summary>Jump and double jump onto the two-box stack.</summary>
-    private static void OntoTheStack()
+    private static void OntoTheStack(params string[] before)
     {
-        Play("Stack");
+        Play("Stack", before);
         Until(() => Patterns.Any(p => p.name == "Stack" && p.transform.position.x < -0.5f));
         Sim.Run("swipe 300 600", "wait 0.1", "swipe 300 600");
         Until(() => B.CurrentState == Run && Bunny.position.y > 0, 2);
@@ -169,6 +170,14 @@ public class RunTests
         Sim.Run("wait 0.4");
         Assert.False(dust);
         Assert.InRange(Bunny.position.x, -4.1f, -3.8f);
+    }
+
+    [Fact]
+    public void AfterPauseAndRepeatOnlyTheNewSkinTouchesTheBoxes()
+    {
+        OntoTheStack("click Pause", "click PauseRepeat");
+        Until(() => B.CurrentState != Run, 1);
+        Assert.Equal((JumpDown, 1), (B.CurrentState, Jumps));
     }
 
     [Fact]

@@ -488,13 +488,7 @@ namespace UnityEngine
                     if (co.done) m.coroutines.Remove(co);
                 }
 
-            foreach (var d in destroys.ToList())
-                if (d.time <= Time.time)
-                {
-                    destroys.Remove(d);
-                    DestroyNow(d.target);
-                }
-            objects.RemoveAll(g => g.destroyed);
+            RunDestroys();
             Input.EndFrame();
 
             if (pendingScene != null)
@@ -503,6 +497,18 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(next);
             }
+        }
+
+        /// <summary>The destroys that are due; input events' come before the next physics step, as in the engine.</summary>
+        public static void RunDestroys()
+        {
+            foreach (var d in destroys.ToList())
+                if (d.time <= Time.time)
+                {
+                    destroys.Remove(d);
+                    DestroyNow(d.target);
+                }
+            objects.RemoveAll(g => g.destroyed);
         }
 
         /// <summary>Start on each component that has not had it; input events come after it, as in the engine.</summary>
