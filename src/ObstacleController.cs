@@ -162,7 +162,7 @@ public class ObstacleController : MonoBehaviour
         ObstaclesModel.BASIC_SPEED = new Vector3(-3.2f, 0, 0);
         patternsCount = 0;
         // Set to -1 because the checkpoint found below already exists, so HandleCheckpoint
-        // increments it to 0 before indexing.
+        // increments it to 0 before indexing; 0 when none is left, as in Init.
         checkPoint = -1;
         GetPattern();
         GameObject startPattern = Instantiate(
@@ -194,6 +194,7 @@ public class ObstacleController : MonoBehaviour
         }
         // Reuses the marker left in the scene by an earlier run instead of creating another one.
         checkpoint = GameObject.FindGameObjectWithTag("Checkpoint");
+        if (checkpoint == null) checkPoint = 0;
         HandleCheckpoint();
         SpawnHighScore();
         AchievementsController.Instance.HandlePlays();
@@ -386,8 +387,8 @@ public class ObstacleController : MonoBehaviour
             highScore = Instantiate(obstaclesModel.checkpoint);
             highScore.transform.SetParent(gamePlay);
             highScore.GetComponent<CheckpointHandler>().checkpoint = false;
-            highScore.GetComponent<CheckpointHandler>().ChangeText(string.Format("highscore! \n {0}", MPlugin.Instance.SaveData.HighScores[0]));
         }
+        highScore.GetComponent<CheckpointHandler>().ChangeText(string.Format("highscore! \n {0}", MPlugin.Instance.SaveData.HighScores[0]));
 
         // Uses the checkpoint's Y so both markers sit at the same height.
         Vector2 m_pos = new Vector2()

@@ -186,6 +186,24 @@ public class GameOverTests
     }
 
     [Fact]
+    public void RepeatMovesTheReusedBestScoreMarkerWithTheNewBestOnIt()
+    {
+        Sim.Play();
+        Kill(20);
+        Sim.Run("click Repeat", "wait 1");
+        Assert.Contains("TextMesh Checkpoint: highscore! \\n 27", Kill(27) + Sim.Run("click Repeat", "wait 1", "screen"));
+    }
+
+    [Fact]
+    public void RepeatAfterTheLastCheckpointDistanceStartsAgainAt50Meters()
+    {
+        Sim.Play();
+        foreach (int distance in App.Instance.model.obstacles.checkPoints)
+            App.Instance.controller.obstacle.HandleCheckpoint();
+        Assert.Contains("TextMesh Checkpoint: 50 m", Kill(30) + Sim.Run("click Repeat", "wait 1", "screen"));
+    }
+
+    [Fact]
     public void HomeLoadsTheMainMenuFromPauseAndFromGameOverAndLockedButtonsDoNothing()
     {
         Sim.Play();
