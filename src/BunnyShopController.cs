@@ -36,11 +36,6 @@ public class BunnyShopController : ShopController
 
     public static Action<int> OnCarrotNumberChanged;
 
-	private void Awake () 
-	{
-		LocalizationManager.instance.onLanguageChanged += OnLanguageChanged;
-	}
-
 	public override void Init()
 	{
 		currentIndex = MPlugin.Instance.SaveData.bunnyIndex;
@@ -82,7 +77,7 @@ public class BunnyShopController : ShopController
         if (MPlugin.Instance.SaveData.bunnyIndex == currentIndex)
             return;
 
-        if (MPlugin.Instance.SaveData.skinOwned[currentIndex])
+        if (currentIndex == 0 || MPlugin.Instance.SaveData.skinOwned[currentIndex])
         {
             MPlugin.Instance.SaveData.bunnyIndex = currentIndex;
 			UpdateDisplay();
@@ -104,6 +99,7 @@ public class BunnyShopController : ShopController
 	private void OnEnable ()
 	{
 		OnCarrotNumberChanged += UpdateCarrots;
+		LocalizationManager.instance.onLanguageChanged += OnLanguageChanged;
 	}
 
 	private void OnDisable ()

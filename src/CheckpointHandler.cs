@@ -7,6 +7,9 @@ public class CheckpointHandler : MonoBehaviour
 	public bool colliding = false;
 	private float delay = 1.5f;
 	public string key;
+	// Set when this marker handles its own pass, so the trigger event that moving it to the next
+	// distance causes is not taken for another pass.
+	private bool placed = false;
 
 	private const string HIGHSCORE_KEY = "bestScore";
 
@@ -26,7 +29,10 @@ public class CheckpointHandler : MonoBehaviour
 	{
 		if(other.CompareTag("Floor")){
 			colliding = false;
-			if(checkpoint){
+			if(placed){
+				placed = false;
+			}else if(checkpoint){
+				placed = true;
 				FindObjectOfType<ObstacleController>().HandleCheckpoint();
 			}else{
 				StartCoroutine (destroyDelay());
@@ -44,12 +50,14 @@ public class CheckpointHandler : MonoBehaviour
 		if(other.CompareTag("Floor")){
 			colliding = true;
 			// When entering the floor, only the score bonus handles the checkpoint early;
-			// otherwise it waits for the exit.
-			if(!Mathf.Approximately(App.Instance.model.bonus.speedMultilpier, 2f)){
+			// otherwise it waits for the exit. An entry caused by its own move is no new pass.
+			if(placed || !Mathf.Approximately(App.Instance.model.bonus.speedMultilpier, 2f)){
+				placed = false;
 				return;
 			}
 
 			if(checkpoint){
+				placed = true;
 				FindObjectOfType<ObstacleController>().HandleCheckpoint();
 			}else{
 				StartCoroutine (destroyDelay());

@@ -50,6 +50,8 @@ public class GamePlayHUDController : MonoBehaviour
 
     private float dif = 6f;
 
+    private Coroutine carrotTextAnimation;
+
     /// <summary>
     /// Should be called after App Instance init;
     /// </summary>
@@ -99,8 +101,9 @@ public class GamePlayHUDController : MonoBehaviour
     /// <param name="score"></param>
     private void ChangeCarrotText(int score)
     {
-        StopAllCoroutines();
-        StartCoroutine(TextAnimationHandler(score.ToString(),
+        if (carrotTextAnimation != null)
+            StopCoroutine(carrotTextAnimation);
+        carrotTextAnimation = StartCoroutine(TextAnimationHandler(score.ToString(),
                gameplay.carrotText));
     }
 

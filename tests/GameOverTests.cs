@@ -114,6 +114,7 @@ public class GameOverTests
         Assert.True(BonusModel.immortal);
         Assert.Equal(0f, ObstaclesModel.BASIC_SPEED.x);
         Assert.Contains("Text Countdown: 3", Sim.Run("wait 0.4", "screen"));
+        App.Instance.model.game.Carrots++;
         Assert.Contains("Text Countdown: 2", Sim.Run("wait 0.8", "screen"));
         Assert.Contains("Text Countdown: 1", Sim.Run("wait 0.8", "screen"));
         string screen = Sim.Run("wait 0.6", "screen");

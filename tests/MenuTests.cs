@@ -146,6 +146,10 @@ public class MenuTests
         log = Sim.Run("click Skin", "wait 0.5", "screen");
         Assert.Equal("Equipped", Label(log, "SkinPrice"));
         Assert.Equal("You have 50 carrots", Label(log, "Wallet"));
+        Menu("{\"bunnyIndex\":1,\"skinOwned\":[false,true,false,false,false,false,false,false,false,false,false,false]}");
+        log = Sim.Run("click Shop", "click SkinPrev", "wait 0.5", "click Skin", "wait 0.5", "screen");
+        Assert.Equal("Equipped", Label(log, "SkinPrice"));
+        Assert.Equal(0, Saved.bunnyIndex);
     }
 
     [Fact]

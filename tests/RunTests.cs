@@ -329,19 +329,23 @@ public class RunTests
     [Fact]
     public void EachPassedCheckpointPlacesTheNextAndNoneFollowsTheLast()
     {
-        Play();
-        GameObject marker = GameObject.FindGameObjectWithTag("Checkpoint");
-        foreach (int next in new[] { 100, 250, 500, 1000, 0 })
+        foreach (float scoreBonus in new[] { 1f, 2f })
         {
-            marker.transform.position = new Vector3(-9.2f, marker.transform.position.y);
-            Sim.Run("wait 0.05");
-            if (next == 0)
-                break;
-            Assert.Equal(next + " m", marker.GetComponentInChildren<TextMesh>().text);
-            Assert.InRange(marker.transform.position.x + 4 + Meters - next, -0.1f, 0.1f);
+            Play();
+            App.Instance.model.bonus.speedMultilpier = scoreBonus;
+            GameObject marker = GameObject.FindGameObjectWithTag("Checkpoint");
+            foreach (int next in new[] { 100, 250, 500, 1000, 0 })
+            {
+                marker.transform.position = new Vector3(-9.5f, marker.transform.position.y);
+                Sim.Run("wait 0.05");
+                if (next == 0)
+                    break;
+                Assert.Equal(next + " m", marker.GetComponentInChildren<TextMesh>().text);
+                Assert.InRange(marker.transform.position.x + 4 + Meters - next, -0.1f, 0.1f);
+            }
+            Assert.False(marker);
+            Assert.Null(GameObject.FindGameObjectWithTag("Checkpoint"));
         }
-        Assert.False(marker);
-        Assert.Null(GameObject.FindGameObjectWithTag("Checkpoint"));
     }
 
     [Fact]
