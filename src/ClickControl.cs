@@ -61,6 +61,7 @@ public class ClickControl : IPlayerControl {
     public void RemoveObservers () {
         App.Instance.view.ui.gamePlayHud.jumpButton.onClick.RemoveAllListeners();
         App.Instance.view.ui.gamePlayHud.slideButton.onClick.RemoveAllListeners();
+        App.Instance.view.ui.gamePlayHud.slideButton.GetComponent<EventTrigger>().triggers.Clear();
 
         App.Instance.view.ui.gamePlayHud.jumpButton.gameObject.SetActive(false);
         App.Instance.view.ui.gamePlayHud.slideButton.gameObject.SetActive(false);

@@ -30,10 +30,10 @@ public class ScoresController : MonoBehaviour {
         TotalCarrots.text = string.Format(LocalizationManager.instance.GetLocalizedValue(TOTAL_CARROTS_KEY), MPlugin.Instance.SaveData.totalCarrots);
     }
 
-    void Start()
+    void OnEnable()
     {
-        // Subscribed in Start and removed in OnDisable, so after one disable the display no longer
-        // follows language changes.
+        // Subscribed in OnEnable and removed in OnDisable, so the display follows language changes
+        // whenever it is enabled.
         LocalizationManager.instance.onLanguageChanged += UpdateDisplay;
     }
 

@@ -129,7 +129,7 @@ public abstract class ShopController : MonoBehaviour
         {
             Prev();
         }
-        else
+        else if (buyButton.interactable)
         {
             Buy();
         }
