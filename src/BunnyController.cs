@@ -141,7 +141,7 @@ public class BunnyController : MonoBehaviour
 
 		// The skin prefab is a child of bunnyView; physics, audio and collision live on bunnyView,
 		// while the Animator lives on the skin instance.
-		bunnyInstance = (GameObject)GameObject.Instantiate(App.Instance.model.bunny.prefab);
+		bunnyInstance = GameObject.Instantiate(App.Instance.model.bunny.prefab);
 		bunnyInstance.transform.SetParent(bunnyView);
 		bunnyInstance.transform.localPosition = Vector3.zero;
 
@@ -394,7 +394,7 @@ public class BunnyController : MonoBehaviour
 	public void Revive (Vector3 position) 
 	{
 		Destroy (bunnyInstance);
-		bunnyInstance = (GameObject) GameObject.Instantiate(App.Instance.model.bunny.prefab);
+		bunnyInstance = GameObject.Instantiate(App.Instance.model.bunny.prefab);
 		bunnyInstance.transform.SetParent(bunnyView);
 		bunnyInstance.transform.localPosition = Vector3.zero;
 		

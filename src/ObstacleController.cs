@@ -133,8 +133,7 @@ public class ObstacleController : MonoBehaviour
     public void Revive(float translate)
     {
         App.Instance.controller.bunny.jumpMultiplier = 1;
-        List<PatternHandler> patterns = new List<PatternHandler>();
-        patterns = gamePlay.GetComponentsInChildren<PatternHandler>().ToList();
+        List<PatternHandler> patterns = gamePlay.GetComponentsInChildren<PatternHandler>().ToList();
         foreach (PatternHandler pattern in patterns)
         {
             float xdiff = pattern.gameObject.transform.position.x - translate;
@@ -329,8 +328,7 @@ public class ObstacleController : MonoBehaviour
 
     public void ClearGameplay()
     {
-        List<PatternHandler> patterns = new List<PatternHandler>();
-        patterns = gamePlay.GetComponentsInChildren<PatternHandler>().ToList();
+        List<PatternHandler> patterns = gamePlay.GetComponentsInChildren<PatternHandler>().ToList();
         foreach (PatternHandler pattern in patterns)
         {
             // Destroyed at once rather than at the end of the frame, so the new patterns that
@@ -363,13 +361,13 @@ public class ObstacleController : MonoBehaviour
         
         // Converts a distance in meters into world X relative to the bunny: checkpoint 100 with 40
         // m run and the bunny at x = -2 gives x = 58.
-        Vector2 m_pos = new Vector2()
+        Vector2 position = new Vector2()
                         {
                             x = obstaclesModel.checkPoints[checkPoint] - stats.Meters
                                 + App.Instance.view.bunny.transform.position.x,
                             y = checkpoint.transform.position.y
                         };
-        checkpoint.transform.localPosition = m_pos;
+        checkpoint.transform.localPosition = position;
         checkpoint.GetComponent<CheckpointHandler>().ChangeText(obstaclesModel.checkPoints[checkPoint].ToString());
         checkpoint.GetComponent<CheckpointHandler>().checkpoint = true;
     }
@@ -391,12 +389,12 @@ public class ObstacleController : MonoBehaviour
         highScore.GetComponent<CheckpointHandler>().ChangeText(string.Format("highscore! \n {0}", MPlugin.Instance.SaveData.HighScores[0]));
 
         // Uses the checkpoint's Y so both markers sit at the same height.
-        Vector2 m_pos = new Vector2()
+        Vector2 position = new Vector2()
         {
             x = MPlugin.Instance.SaveData.HighScores[0] - stats.Meters + App.Instance.view.bunny.transform.position.x,
             y = checkpoint.transform.position.y
         };
-        highScore.transform.localPosition = m_pos;
+        highScore.transform.localPosition = position;
     }
 
     void AddPatternNameText(GameObject pattern)

@@ -45,8 +45,7 @@ public abstract class ShopController : MonoBehaviour
 
     public virtual void Init()
     {
-        Sprite sprite = sprites[currentIndex];
-        image.sprite = sprite;
+        image.sprite = sprites[currentIndex];
     }
 
     private void Update()

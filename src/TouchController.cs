@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -22,12 +21,9 @@ public class TouchController : MonoBehaviour
         }
 
 
-        List<Touch> validTouches = new List<Touch>();
-        validTouches.AddRange(Input.touches);
-
         // Each finger is handled on its own, so multi-touch can fire several callbacks in one
         // frame.
-        foreach (Touch touch in validTouches)
+        foreach (Touch touch in Input.touches)
         {
             if (touch.phase == TouchPhase.Began)
             {
